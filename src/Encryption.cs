@@ -126,8 +126,8 @@ namespace OBSABEX
 			}
 
 			string plainText = new string(leftHalf) + new string(rightHalf);
-			byte[] unicodePlainText = Encoding.GetEncoding(65000).GetBytes(plainText);
-			plainText = Encoding.UTF7.GetString(unicodePlainText, 0, unicodePlainText.Length);
+			byte[] unicodePlainText = Encoding.UTF7.GetBytes(plainText);
+			plainText = Encoding.UTF7.GetString(unicodePlainText, 0, unicodePlainText.Length).TrimEnd('\0');
 			return plainText;
 		}
 
