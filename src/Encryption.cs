@@ -147,7 +147,7 @@ namespace OBSABEX
 
 		private static string GetMD5Hash(string TextToHash)
 		{
-			HashAlgorithm myHashAlgorithm = new MD5CryptoServiceProvider();
+			using HashAlgorithm myHashAlgorithm = new MD5CryptoServiceProvider();
 			byte[] toBytes = System.Text.Encoding.Default.GetBytes(TextToHash);
 			byte[] hashedBytes = myHashAlgorithm.ComputeHash(toBytes);
 			return Convert.ToBase64String(hashedBytes);
