@@ -60,11 +60,11 @@ namespace OBSABEX
 				rightHalfCopy = (char[])rightHalf.Clone();
 				manipulationResult = Manipulation(rightHalf, passwordCharacter[letter], plainText.Length);
 
-				for(int manipulationLength = 0; manipulationLength < manipulationResult.Length; manipulationLength++)
+				for(int index = 0; index < manipulationResult.Length; index++)
 				{
-					rightHalf[manipulationLength] =
-						(char) (Convert.ToInt32(manipulationResult[manipulationLength]) ^
-								Convert.ToInt32(leftHalf[manipulationLength]));
+					rightHalf[index] =
+						(char) (Convert.ToInt32(manipulationResult[index]) ^
+								Convert.ToInt32(leftHalf[index]));
 				}
 				leftHalf = (char[])rightHalfCopy.Clone();
 			}
@@ -116,11 +116,11 @@ namespace OBSABEX
 				leftHalfCopy = (char[])leftHalf.Clone();
 				manipulationResult = Manipulation(leftHalf, passwordCharacter[letter], chiffre.Length);
 				
-				for(int manipulationLength = 0; manipulationLength < leftHalfCopy.Length; manipulationLength++)
+				for(int index = 0; index < leftHalfCopy.Length; index++)
 				{
-					leftHalf[manipulationLength] =
-						(char) (Convert.ToInt32(manipulationResult[manipulationLength]) ^
-								Convert.ToInt32(rightHalf[manipulationLength]));
+					leftHalf[index] =
+						(char) (Convert.ToInt32(manipulationResult[index]) ^
+								Convert.ToInt32(rightHalf[index]));
 				}
 				rightHalf = (char[]) leftHalfCopy.Clone();
 			}
